@@ -333,7 +333,7 @@ public class TrafficBase : ItemBase
                 }
                 else
                 {
-                    float moveLaneForceValue = (Random.Range(0, 100) > 100 ? -1500 : 1500);
+                    float moveLaneForceValue = (Random.Range(0, 100) > 50 ? -1500 : 1500);
                     rb.AddForce(Vector3.right * moveLaneForceValue, ForceMode.Impulse);
                     SceneParticleController.Instance.PlayParticle("explosion", collision.contacts[0].point, transform);
                 }

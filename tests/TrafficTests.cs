@@ -103,7 +103,11 @@ public class TrafficTests
 
         Assert.Equal(-3, Hit(player, -1, 0).x, 3);
         Assert.True(car.isTurnLeft);
-        Assert.Equal(1.5f, Hit(player, 0, 1).x, 3);
+        // A front or back hit shoves the car to either side at random.
+        float[] shoves = new float[50];
+        for (int i = 0; i < shoves.Length; i++) shoves[i] = Hit(player, 0, 1).x;
+        Assert.Contains(1.5f, shoves);
+        Assert.Contains(-1.5f, shoves);
         Assert.Equal(1, Hit(other.gameObject, 1, 0).x, 3);
         Assert.True(car.isTurnRight);
         Assert.Equal(0.5f, Mathf.Abs(Hit(other.gameObject, 0, 1).x), 3);
