@@ -69,7 +69,7 @@ public class TrafficBase : ItemBase
     private bool isLeftAttack = false;
     private float invalTime = 0;
     private bool bSlightShake = false;
-    private Vector3 playerPrevelocity;
+    private Vector3 playerPrevVelocity;
     #endregion
 
     #region 吸收道具
@@ -77,18 +77,18 @@ public class TrafficBase : ItemBase
     #endregion
     void OnEnable()
     {
-        GameData.Instance.IsPauseChangeEvent += OnPuase;
+        GameData.Instance.IsPauseChangeEvent += OnPause;
     }
     void OnDisable()
     {
-        GameData.Instance.IsPauseChangeEvent -= OnPuase;
+        GameData.Instance.IsPauseChangeEvent -= OnPause;
     }
 
     /// <summary>
     /// Velocities are saved before the body goes kinematic. On resume the body is made dynamic
     /// first, because a velocity set on a kinematic body does not take effect.
     /// </summary>
-    void OnPuase(bool isPause)
+    void OnPause(bool isPause)
     {
         if (isPause)
         {
@@ -726,11 +726,11 @@ public class TrafficBase : ItemBase
     IEnumerator IEBeAttack()
     {
         yield return new WaitForSeconds(invalTime);
-        playerPrevelocity = PlayerController.Instance.Rb.velocity;
+        playerPrevVelocity = PlayerController.Instance.Rb.velocity;
         PlayerController.Instance.Rb.velocity = Vector3.zero;
         yield return new WaitForEndOfFrame();
         yield return new WaitForEndOfFrame();
-        PlayerController.Instance.Rb.velocity = playerPrevelocity;
+        PlayerController.Instance.Rb.velocity = playerPrevVelocity;
         if (Mathf.Abs(PlayerController.Instance.transform.position.x - transform.position.x) <= 3.5f)
         {
             if (Mathf.Abs(PlayerController.Instance.transform.position.x - transform.position.x) >= 0.5f)
