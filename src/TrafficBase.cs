@@ -304,8 +304,8 @@ public class TrafficBase : ItemBase
 
         // Both tests use only the first contact. A contact is lateral when |normal.x| >= 0.9 and a
         // back hit when normal.z > 0.
-        bool isLateralCollision = Mathf.Abs(collision.contacts[0].normal.x) >= 0.9f ? true : false;
-        bool isBackCollision = collision.contacts[0].normal.z > 0 ? true : false;
+        bool isLateralCollision = Mathf.Abs(collision.contacts[0].normal.x) >= 0.9f;
+        bool isBackCollision = collision.contacts[0].normal.z > 0;
         bool isPlayer = collision.gameObject.CompareTag("Player");
 
         if (isPlayer)
@@ -314,7 +314,7 @@ public class TrafficBase : ItemBase
             {
                 if (isLateralCollision)
                 {
-                    bool isRight = (collision.contacts[0].normal.x > 0) ? true : false;
+                    bool isRight = collision.contacts[0].normal.x > 0;
                     if (isRight)
                     {
                         CollisionChangeLane(true);
@@ -355,7 +355,7 @@ public class TrafficBase : ItemBase
                 }
                 if (isLateralCollision)
                 {
-                    bool isRight = (collision.contacts[0].normal.x > 0) ? true : false;
+                    bool isRight = collision.contacts[0].normal.x > 0;
                     if (isRight)
                     {
                         CollisionChangeLane(true);
