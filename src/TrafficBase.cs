@@ -400,20 +400,20 @@ public class TrafficBase : ItemBase
         explosionForce = 30;
         rb.AddExplosionForce(explosionForce, explosionPosition, 2, 3, ForceMode.VelocityChange);
         float flyForceValue = 120;
-        float arrayPosition_X = 0;
+        float flyDirectionX = 0;
         float playerCurrentLocationX = PlayerController.Instance.transform.position.x;
         // The sideways part of the fling depends on where the car is relative to the player. More
         // than 2 to the right gives (-0.1, 0, 1) * 120 = (-12, 0, 120); more than 2 to the left
         // gives (-24, 0, 120); within 2 gives 0.
         if (transform.position.x - playerCurrentLocationX > 2f)
         {
-            arrayPosition_X = -0.1f;
+            flyDirectionX = -0.1f;
         }
         else if (transform.position.x - playerCurrentLocationX < -2f)
         {
-            arrayPosition_X = -0.2f;
+            flyDirectionX = -0.2f;
         }
-        rb.AddForce(new Vector3(arrayPosition_X, 0, 1) * flyForceValue, ForceMode.VelocityChange);
+        rb.AddForce(new Vector3(flyDirectionX, 0, 1) * flyForceValue, ForceMode.VelocityChange);
         StartCoroutine("CheckHide");
         DropItemManage.Instance.DropCoin(transform.position + transform.forward * 5f, 2);
         GameData.Instance.curCoin += 2;
